@@ -5,6 +5,9 @@ interface IDataConverter
 	[DispId(0)]
 	void SaveBytes(string A_0, byte[] A_1);
 
+	[DispId(1)]
+	byte[] LoadBytes(string A_0);
+
 	[DispId(2)]
 	string ToText(byte[] A_0);
 

@@ -3,6 +3,7 @@ using System.Text;
 using System.IO;
 using System.Runtime.InteropServices;
 using System.Security.Cryptography;
+using System.Security.Cryptography.X509Certificates;
 using Jalsalin.Encryption;
 
 #region InformationPatternEncoding
@@ -222,6 +223,73 @@ internal class SerialValidator
 			return false;
 
 		return true;
+	}
+}
+#endregion
+#region CertificateReader
+
+internal class CertificateReader
+{
+	private CspParameters _Container;
+	private RSAParameters _PublicKey;
+
+	public CertificateReader()
+	{
+	}
+
+	// Imports the RSA private key of a PKCS#12 file into a new, persisted key container
+	public bool a(string filename, ref string password)
+	{
+		try
+		{
+			X509Certificate2 Certificate = new X509Certificate2 ( filename, password, X509KeyStorageFlags.Exportable );
+			RSAParameters KeyInfo = ( ( RSA ) Certificate.PrivateKey ).ExportParameters ( true );
+
+			_Container = new CspParameters ( 1 ); // 1 == PROV_RSA_FULL
+			_Container.KeyContainerName = Guid.NewGuid().ToString();
+
+			// Import first: the container is written when PersistKeyInCsp is set
+			RSACryptoServiceProvider Key = new RSACryptoServiceProvider ( _Container );
+			Key.ImportParameters ( KeyInfo );
+			Key.PersistKeyInCsp = true;
+
+			return true;
+		}
+		catch ( Exception )
+		{
+			return false;
+		}
+	}
+
+	public string al()
+	{
+		return _Container.KeyContainerName;
+	}
+
+	public string e()
+	{
+		return _Container.ProviderName;
+	}
+
+	public int g()
+	{
+		return _Container.ProviderType;
+	}
+
+	// Reads the RSA public key of a certificate
+	public void a(X509Certificate cer)
+	{
+		_PublicKey = ( ( RSA ) new X509Certificate2 ( cer ).PublicKey.Key ).ExportParameters ( false );
+	}
+
+	public byte[] i()
+	{
+		return _PublicKey.Modulus;
+	}
+
+	public byte[] b()
+	{
+		return _PublicKey.Exponent;
 	}
 }
 #endregion
