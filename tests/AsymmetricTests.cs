@@ -18,7 +18,9 @@ public class AsymmetricTests
 		Sender.Data.Ascii = "Some text";
 
 		Owner.Data.Bytes = Sender.Encrypt().Bytes;
+		Assert.Equal( Owner.Data.Bytes, Sender.Data.Bytes );
 		Assert.Equal( "Some text", Owner.Decrypt().Ascii );
+		Assert.Equal( "Some text", Owner.Data.Ascii );
 	}
 
 	[Fact]
@@ -31,6 +33,9 @@ public class AsymmetricTests
 			Signer.Data.Ascii = "Some text";
 
 			DataContainer Signature = Signer.Sign( "SHA1" );
+			Assert.Equal( Signature.Bytes, Signer.Data.Bytes );
+
+			Signer.Data.Ascii = "Some text";
 			Assert.True( Signer.VerifySignature( Signature, "SHA1" ) );
 
 			Signer.Data.Ascii = "Other text";

@@ -97,7 +97,7 @@ namespace Jalsalin.Encryption
 				try
 				{
 					/* Set 'this.Key' */
-					_Key = ( AsymmetricAlgorithm ) CryptoConfig.CreateFromName ( value );
+					_Key = ( AsymmetricAlgorithm ) CryptoConfig.CreateFromName ( value ) ?? throw new CryptographicException( "Invalid algorithm specified." );
 					_Algorithm = value;
 				}
 				catch ( Exception )
@@ -133,6 +133,7 @@ namespace Jalsalin.Encryption
 				DataContainer RV = new DataContainer();
 
 				RV.Bytes = ( ( RSACryptoServiceProvider ) _Key ).Encrypt ( Data.Bytes, false );
+				Data.Bytes = RV.Bytes;
 
 				return RV;
 			}
@@ -156,6 +157,7 @@ namespace Jalsalin.Encryption
 
 					DataContainer RV = new DataContainer();
 					RV.Bytes = ( ( RSACryptoServiceProvider ) _Key ).Decrypt ( Data.Bytes, false );
+					Data.Bytes = RV.Bytes;
 
 					return RV;
 				}
@@ -180,6 +182,7 @@ namespace Jalsalin.Encryption
 				RV.Bytes = ( ( DSACryptoServiceProvider ) _Key ).SignData ( Data.Bytes );
 			else
 				RV.Bytes = ( ( RSACryptoServiceProvider ) _Key ).SignData ( Data.Bytes, HashAlgorithm.Create(hashName) );
+			Data.Bytes = RV.Bytes;
 
 			return RV;
 		}

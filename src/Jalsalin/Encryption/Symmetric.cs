@@ -75,7 +75,7 @@ namespace Jalsalin.Encryption
 			{
 				try
 				{
-					_SymmetricKey = ( SymmetricAlgorithm ) CryptoConfig.CreateFromName ( value );
+					_SymmetricKey = ( SymmetricAlgorithm ) CryptoConfig.CreateFromName ( value ) ?? throw new CryptographicException( "Invalid algorithm specified." );
 					_Algorithm = value;
 				}
 				catch ( Exception )
@@ -108,12 +108,14 @@ namespace Jalsalin.Encryption
 				System.Threading.Thread.Sleep(10000);
 
 			MemoryStream memoryStream = new MemoryStream();
-			CryptoStream cryptoStream = new CryptoStream ( memoryStream, _SymmetricKey.CreateEncryptor(), CryptoStreamMode.Write );
+			using ICryptoTransform transform = _SymmetricKey.CreateEncryptor();
+			using CryptoStream cryptoStream = new CryptoStream ( memoryStream, transform, CryptoStreamMode.Write );
 			cryptoStream.Write ( Data.Bytes, 0, Data.Length );
 			cryptoStream.FlushFinalBlock();
 
 			DataContainer RV = new DataContainer();
 			RV.Bytes = memoryStream.ToArray();
+			Data.Bytes = RV.Bytes;
 
 			return RV;
 		}
@@ -125,12 +127,14 @@ namespace Jalsalin.Encryption
 			try
 			{
 				MemoryStream memoryStream = new MemoryStream();
-				CryptoStream cryptoStream = new CryptoStream ( memoryStream, _SymmetricKey.CreateDecryptor(), CryptoStreamMode.Write );
+				using ICryptoTransform transform = _SymmetricKey.CreateDecryptor();
+				using CryptoStream cryptoStream = new CryptoStream ( memoryStream, transform, CryptoStreamMode.Write );
 				cryptoStream.Write ( Data.Bytes, 0, Data.Length );
 				cryptoStream.FlushFinalBlock();
 
 				DataContainer RV = new DataContainer();
 				RV.Bytes = memoryStream.ToArray();
+				Data.Bytes = RV.Bytes;
 
 				return RV;
 			}
@@ -146,6 +150,7 @@ namespace Jalsalin.Encryption
 			DataContainer RV = new DataContainer();
 
 			RV.Bytes = Provider.ComputeHash ( Data.Bytes );
+			Data.Bytes = RV.Bytes;
 
 			return RV;
 		}
@@ -164,15 +169,16 @@ namespace Jalsalin.Encryption
 				throw new CryptographicException( "The Cryptographic Key is too short." );
 
 			// Check IV
+			DataContainer IV = Vector;
 			if ( Vector.Length == 0 )
-				_Vector = _Key;
+				IV = _Key;
 
 			// Check Text
 			if ( Data.Length == 0 )
 				throw new CryptographicException( "There is no Data to encrypt." );
 
 			_SymmetricKey.Key = FitKey ( Key.Bytes, _SymmetricKey );
-			_SymmetricKey.IV = FitVector ( Vector.Bytes, _SymmetricKey );
+			_SymmetricKey.IV = FitVector ( IV.Bytes, _SymmetricKey );
 		}
 
 		static byte[] FitKey(byte[] argKey, SymmetricAlgorithm symmetricAlgorithm)
