@@ -3,25 +3,25 @@ using System.Runtime.InteropServices;
 interface IDataConverter
 {
 	[DispId(0)]
-	void SaveBytes(string A_0, byte[] A_1);
+	void SaveBytes(string filename, byte[] bytes);
 
 	[DispId(1)]
-	byte[] LoadBytes(string A_0);
+	byte[] LoadBytes(string filename);
 
 	[DispId(2)]
-	string ToText(byte[] A_0);
+	string ToBase64(byte[] bytes);
 
 	[DispId(3)]
-	byte[] ToBytes(string A_0);
+	byte[] FromBase64(string base64);
 
 	[DispId(4)]
-	string ToEncodedText(byte[] A_0);
+	string ToHex(byte[] bytes);
 
 	[DispId(5)]
-	byte[] ReadBytes(string A_0);
+	byte[] FromHex(string hex);
 
 	[DispId(6)]
-	string ToDecodedText(byte[] A_0);
+	string ToAscii(byte[] bytes);
 }
 
 /// <summary>

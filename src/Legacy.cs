@@ -148,12 +148,12 @@ internal class DataEncoder : IDataConverter
 		return LoadBytes ( filename );
 	}
 
-	public string ToEncodedText(byte[] bytes)
+	public string ToHex(byte[] bytes)
 	{
 		return HexCodec.FormatHex ( bytes );
 	}
 
-	public byte[] ReadBytes(string hex)
+	public byte[] FromHex(string hex)
 	{
 		if ( HexCodec.IsHexString ( hex ) )
 		{
@@ -164,17 +164,17 @@ internal class DataEncoder : IDataConverter
 			throw new CryptographicException( "Attempted to decode a non-hexadecimal string." );
 	}
 
-	public string ToText(byte[] bytes)
+	public string ToBase64(byte[] bytes)
 	{
 		return System.Convert.ToBase64String ( bytes, 0 , bytes.Length );
 	}
 
-	public byte[] ToBytes(string base64)
+	public byte[] FromBase64(string base64)
 	{
 		return System.Convert.FromBase64String ( base64 );
 	}
 
-	public string ToDecodedText(byte[] bytes)
+	public string ToAscii(byte[] bytes)
 	{
 		return Encoding.ASCII.GetString ( bytes );
 	}

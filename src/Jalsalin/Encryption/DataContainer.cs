@@ -44,7 +44,7 @@ namespace Jalsalin.Encryption
 		{
 			get
 			{
-				return _Converter.ToDecodedText( _Bytes );
+				return _Converter.ToAscii( _Bytes );
 			}
 			set
 			{
@@ -56,11 +56,11 @@ namespace Jalsalin.Encryption
 		{
 			get
 			{
-				return _Converter.ToText( _Bytes );
+				return _Converter.ToBase64( _Bytes );
 			}
 			set
 			{
-				_Bytes = _Converter.ToBytes( value );
+				_Bytes = _Converter.FromBase64( value );
 			}
 		}
 
@@ -68,11 +68,11 @@ namespace Jalsalin.Encryption
 		{
 			get
 			{
-				return _Converter.ToEncodedText( _Bytes );
+				return _Converter.ToHex( _Bytes );
 			}
 			set
 			{
-				_Bytes = _Converter.ReadBytes( value );
+				_Bytes = _Converter.FromHex( value );
 			}
 		}
 
