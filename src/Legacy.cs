@@ -238,7 +238,7 @@ internal class CertificateReader
 	}
 
 	// Imports the RSA private key of a PKCS#12 file into a new, persisted key container
-	public bool a(string filename, ref string password)
+	public bool ImportPkcs12(string filename, string password)
 	{
 		try
 		{
@@ -261,33 +261,33 @@ internal class CertificateReader
 		}
 	}
 
-	public string al()
+	public string GetContainerName()
 	{
 		return _Container.KeyContainerName;
 	}
 
-	public string e()
+	public string GetProviderName()
 	{
 		return _Container.ProviderName;
 	}
 
-	public int g()
+	public int GetProviderType()
 	{
 		return _Container.ProviderType;
 	}
 
 	// Reads the RSA public key of a certificate
-	public void a(X509Certificate cer)
+	public void ReadPublicKey(X509Certificate cer)
 	{
 		_PublicKey = ( ( RSA ) new X509Certificate2 ( cer ).PublicKey.Key ).ExportParameters ( false );
 	}
 
-	public byte[] i()
+	public byte[] GetModulus()
 	{
 		return _PublicKey.Modulus;
 	}
 
-	public byte[] b()
+	public byte[] GetExponent()
 	{
 		return _PublicKey.Exponent;
 	}

@@ -210,14 +210,14 @@ namespace Jalsalin.Encryption
 		public bool LoadPkcs12(string filename, string password)
 		{
 			CertificateReader pkcs = new CertificateReader();
-			if ( !pkcs.a ( filename, ref password ) )
+			if ( !pkcs.ImportPkcs12 ( filename, password ) )
 				return false;
 
 			CspParameters CP = new CspParameters();
 
-			CP.KeyContainerName = pkcs.al();
-			CP.ProviderName = pkcs.e();
-			CP.ProviderType = ( int ) pkcs.g();
+			CP.KeyContainerName = pkcs.GetContainerName();
+			CP.ProviderName = pkcs.GetProviderName();
+			CP.ProviderType = pkcs.GetProviderType();
 
 			_Algorithm = "RSA";
 			_Key = new RSACryptoServiceProvider ( CP );
@@ -273,11 +273,11 @@ namespace Jalsalin.Encryption
 			Algorithm = "RSA";
 			RSAParameters RSAKeyInfo = new RSAParameters();
 
-			CertificateReader pkcs = new CertificateReader();
-			pkcs.a ( Cer );
+			CertificateReader reader = new CertificateReader();
+			reader.ReadPublicKey ( Cer );
 
-			RSAKeyInfo.Modulus = pkcs.i();
-			RSAKeyInfo.Exponent = pkcs.b();
+			RSAKeyInfo.Modulus = reader.GetModulus();
+			RSAKeyInfo.Exponent = reader.GetExponent();
 
 			((RSACryptoServiceProvider)_Key).ImportParameters ( RSAKeyInfo );
 
