@@ -6,7 +6,7 @@ using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using Jalsalin.Encryption;
 
-#region InformationPatternEncoding
+#region HexCodec
 
 class HexCodec
 {

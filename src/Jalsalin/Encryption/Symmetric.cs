@@ -212,14 +212,14 @@ namespace Jalsalin.Encryption
 				return argKey;
 		}
 
-		static byte[] FitVector(byte[] argKey, SymmetricAlgorithm symmetricAlgorithm)
+		static byte[] FitVector(byte[] argVector, SymmetricAlgorithm symmetricAlgorithm)
 		{
 
 			byte[] RV = new byte[symmetricAlgorithm.IV.Length];
 
 			for ( int i = 0; i < symmetricAlgorithm.IV.Length; i++ )
-				if ( i < argKey.Length )
-					RV[i] = argKey[i];
+				if ( i < argVector.Length )
+					RV[i] = argVector[i];
 				else
 					RV[i] = ( byte ) ' ';
 
